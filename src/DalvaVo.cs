@@ -74,7 +74,7 @@ namespace DalvaVo
 
             // Initialize the AudioManager on the main thread before any asynchronous tasks 
             // in case asynchronous tasks use it.
-            AudioManager.Initialize(this, new System.IO.DirectoryInfo(Content.RootDirectory + "\\audio\\wav"));
+            AudioManager.Initialize(this, new System.IO.DirectoryInfo(System.IO.Path.Combine(Content.RootDirectory, "audio", "wav")));
 
             // Seeds the on-screen event log with a heading and a blank line; PrintEvent keeps
             // those first two entries in place.
@@ -276,19 +276,19 @@ namespace DalvaVo
             }
             else
             {
-                MainMenuScreen screen = null;
+                BubbleMainMenuScreen screen = null;
                 bool mainMenuFound = false;
                 // Make sure a main menu exists so the invite has a screen that can join the
                 // session.
                 foreach (GameScreen gs in screenManager.GetScreens())
                 {
-                    if (gs is MainMenuScreen)
+                    if (gs is BubbleMainMenuScreen)
                         mainMenuFound = true;
 
                 }
 
                 if (!mainMenuFound)
-                    screenManager.AddScreen(new MainMenuScreen());
+                    screenManager.AddScreen(new BubbleMainMenuScreen());
 
                 // Walks the screen list while removing from it; this relies on GetScreens
                 // returning a separate copy.
@@ -299,9 +299,9 @@ namespace DalvaVo
                         continue;
                     }
 
-                    if (gs is MainMenuScreen)
+                    if (gs is BubbleMainMenuScreen)
                     {
-                        screen = gs as MainMenuScreen;
+                        screen = gs as BubbleMainMenuScreen;
                         continue;
                     }
 

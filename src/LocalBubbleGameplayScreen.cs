@@ -1146,7 +1146,7 @@ namespace DalvaVo
             if (TransitionPosition == 0)
             {
                 Vector2 bubbleEdge = new Vector2((int)GameBoard.X_POS_OFFSET, 93.5f);
-                Vector2 bubbleShoverPos = new Vector2((int)GameBoard.X_POS_OFFSET, GameBoard.Y_POS_OFFSET);
+                Vector2 bubbleShoverPos = new Vector2((int)GameBoard.X_POS_OFFSET, (float)GameBoard.Y_POS_OFFSET);
                 int metalHeight = 15;
                 if (levelReturnValue != LevelReturnValue.LevelCompleted)
 
