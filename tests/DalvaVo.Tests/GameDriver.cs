@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DalvaVo;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+// One game window at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DalvaVo.Tests
+{
+    /// <summary>
+    /// Plays the real game as a player would: a component of the running game that follows a
+    /// script, pressing keys on the game's keyboard and waiting for what the screens show.
+    /// Each step of a script is a condition to wait for; the run fails when one never comes.
+    /// </summary>
+    public sealed class GameDriver : GameComponent
+    {
+        const int MaxWaitFrames = 1200;
+
+        // MonoGame's keyboard state on DesktopGL is the list of keys that SDL reports down.
+        static List<Keys> Keyboard
+        {
+            get { return (List<Keys>)typeof(Microsoft.Xna.Framework.Input.Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+        }
+
+        readonly IEnumerator<Func<bool>> script;
+        readonly Dictionary<Keys, int> releases = new Dictionary<Keys, int>();
+        Func<bool> waitingFor;
+        int frame;
+        int waited;
+        bool finished;
+        bool closeExpected;
+
+        GameDriver(Game game, Func<GameDriver, IEnumerable<Func<bool>>> script) : base(game)
+        {
+            UpdateOrder = int.MaxValue;
+            this.script = script(this).GetEnumerator();
+        }
+
+        /// <summary>
+        /// Starts a new game, from the trial with nobody signed in, runs the script in it and
+        /// returns once the game has closed: the script's end closes it unless the game
+        /// already does so itself.
+        /// </summary>
+        public static void Play(Func<GameDriver, IEnumerable<Func<bool>>> script)
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Environment.SetEnvironmentVariable("DALVAVO_STORAGE", TestStorage);
+            Guide.SimulateTrialMode(true);
+            Gamer.SignedInGamers.SignOutAll();
+            WorldRules.controllingPlayer = PlayerIndex.One;
+            WorldRules.killGameplayScreen = false;
+
+            GameDriver driver = null;
+            using (global::DalvaVo.DalvaVo game = new global::DalvaVo.DalvaVo())
+            {
+                driver = new GameDriver(game, script);
+                game.Components.Add(driver);
+                game.Run();
+            }
+            Keyboard.Clear();
+            Assert.True(driver.finished || driver.closeExpected, "the game closed before the script ended");
+        }
+
+        /// <summary>
+        /// A storage folder of this test run's own.
+        /// </summary>
+        public static readonly string TestStorage = Path.Combine(Path.GetTempPath(), "DalvaVoTests" + Environment.ProcessId);
+
+        public override void Update(GameTime gameTime)
+        {
+            frame++;
+            foreach (Keys key in releases.Where(r => r.Value <= frame).Select(r => r.Key).ToList())
+            {
+                Keyboard.Remove(key);
+                releases.Remove(key);
+            }
+
+            if (finished)
+            {
+                if (++waited > MaxWaitFrames)
+                    Game.Exit();
+                return;
+            }
+
+            if (waitingFor != null && !waitingFor())
+            {
+                if (++waited > MaxWaitFrames)
+                    throw new TimeoutException("waited too long at frame " + frame + "; screens: " +
+                        string.Join(", ", Screens.Select(s => s.GetType().Name + ":" + s.ScreenState)));
+                return;
+            }
+            waited = 0;
+
+            if (script.MoveNext())
+                waitingFor = script.Current;
+            else
+            {
+                finished = true;
+                Game.Exit();
+            }
+        }
+
+        /// <summary>
+        /// Holds the key down for two frames; the step waits until it has been seen.
+        /// </summary>
+        public Func<bool> Press(Keys key)
+        {
+            if (!Keyboard.Contains(key))
+                Keyboard.Add(key);
+            releases[key] = frame + 2;
+            return Frames(4);
+        }
+
+        /// <summary>
+        /// The last step of a script that expects the game to close by itself.
+        /// </summary>
+        public Func<bool> GameCloses()
+        {
+            closeExpected = true;
+            return () => false;
+        }
+
+        public Func<bool> Frames(int count)
+        {
+            int until = frame + count;
+            return () => frame >= until;
+        }
+
+        /// <summary>
+        /// Waits until the topmost screen is of that type and has come on.
+        /// </summary>
+        public Func<bool> Until<T>() where T : GameScreen
+        {
+            return () => Top is T && Top.ScreenState == ScreenState.Active;
+        }
+
+        public GameScreen[] Screens
+        {
+            get { return global::DalvaVo.DalvaVo.screenManager.GetScreens(); }
+        }
+
+        public GameScreen Top
+        {
+            get { return Screens.LastOrDefault(); }
+        }
+
+        /// <summary>
+        /// The entries that a menu screen shows.
+        /// </summary>
+        public static IList<string> Entries(GameScreen menu)
+        {
+            return (IList<string>)typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+        }
+    }
+}
