@@ -62,10 +62,10 @@ namespace DalvaVo
 
         public override void LoadContent()
         {
-            titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Bubblegame/Headers/game_paused");
-            tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Bubblegame/Headers/game_title");
-            controlsTextureEdit = ScreenManager.Game.Content.Load<Texture2D>("Textures/Bubblegame/GameControlsEdit");
-            controlsTexturePlay = ScreenManager.Game.Content.Load<Texture2D>("Textures/Bubblegame/GameControlsPlay");
+            titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/BubbleGame/Headers/game_paused");
+            tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/BubbleGame/Headers/game_title");
+            controlsTextureEdit = ScreenManager.Game.Content.Load<Texture2D>("Textures/BubbleGame/GameControlsEdit");
+            controlsTexturePlay = ScreenManager.Game.Content.Load<Texture2D>("Textures/BubbleGame/GameControlsPlay");
             int w = ScreenManager.GraphicsDevice.Viewport.Width;
             int h = ScreenManager.GraphicsDevice.Viewport.Height;
             base.LoadContent();

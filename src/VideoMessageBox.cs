@@ -98,12 +98,12 @@ namespace DalvaVo
             // Load content belonging to the screen manager.
             ContentManager content = ScreenManager.Game.Content;
 
-            BGTexture = content.Load<Texture2D>("Textures/screens/StaticBGScreen");
+            BGTexture = content.Load<Texture2D>("Textures/Screens/StaticBGScreen");
             gradientTexture = content.Load<Texture2D>("gradient");
             AOKTexture = content.Load<Texture2D>("AOKBNOWAY");
             xPurchaseTexture = content.Load<Texture2D>("XPurchase");
             bBackTexture = content.Load<Texture2D>("BSkip");
-            FrameTexture = content.Load<Texture2D>("Textures/screens/VideoFrame");
+            FrameTexture = content.Load<Texture2D>("Textures/Screens/VideoFrame");
 
 
             // Checking for the compiled .xnb under the content root means a missing video leaves
