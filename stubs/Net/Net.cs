@@ -3,6 +3,7 @@
 // invited session completes at once and then fails.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
@@ -38,6 +39,8 @@ namespace Microsoft.Xna.Framework.Net
         NetworkSession() { }
 
         public NetworkGamer Host { get; private set; }
+
+        public ReadOnlyCollection<NetworkGamer> AllGamers { get; private set; }
 
         public static IAsyncResult BeginJoinInvited(IEnumerable<SignedInGamer> localGamers, AsyncCallback callback, object asyncState)
         {

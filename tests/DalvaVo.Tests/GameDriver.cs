@@ -152,6 +152,45 @@ namespace DalvaVo.Tests
         }
 
         /// <summary>
+        /// The steps a player takes to the main menu: past the welcome popup and the splash
+        /// screen, then Sign In.
+        /// </summary>
+        public IEnumerable<Func<bool>> ToSignedInMainMenu()
+        {
+            yield return Until<InPlayMessageScreen>();
+            yield return Press(Keys.Enter);
+            yield return Until<SplashMenuScreen>();
+            yield return Press(Keys.Enter);
+            yield return Until<BubbleMainMenuScreen>();
+            yield return Press(Keys.Enter);
+            yield return () => Entries(Top).Count == 6;
+        }
+
+        /// <summary>
+        /// Moves down the menu to that entry and selects it.
+        /// </summary>
+        public IEnumerable<Func<bool>> Select(int entryIndex)
+        {
+            for (int i = 0; i < entryIndex; i++)
+                yield return Press(Keys.Down);
+            yield return Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// A private field of a screen, to look at what it shows.
+        /// </summary>
+        public static object Field(object screen, string name)
+        {
+            for (Type t = screen.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null)
+                    return field.GetValue(screen);
+            }
+            throw new MissingFieldException(screen.GetType().Name, name);
+        }
+
+        /// <summary>
         /// The entries that a menu screen shows.
         /// </summary>
         public static IList<string> Entries(GameScreen menu)
