@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading.Tasks;
 using DalvaVo;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -44,34 +45,53 @@ namespace DalvaVo.Tests
         }
 
         /// <summary>
-        /// Starts a new game, from the trial with nobody signed in, runs the script in it and
-        /// returns once the game has closed: the script's end closes it unless the game
-        /// already does so itself.
+        /// Plays the script in a new game, from the trial with nobody signed in, and returns
+        /// once the game has closed: the script's end closes it unless the game already does so
+        /// itself. MonoGame runs one game per process, so the game runs in a process of its own
+        /// (Main); the script is a static method of a test class.
         /// </summary>
         public static void Play(Func<GameDriver, IEnumerable<Func<bool>>> script)
         {
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-            Environment.SetEnvironmentVariable("DALVAVO_STORAGE", TestStorage);
-            Guide.SimulateTrialMode(true);
-            Gamer.SignedInGamers.SignOutAll();
-            WorldRules.controllingPlayer = PlayerIndex.One;
-            WorldRules.killGameplayScreen = false;
+            if (Environment.GetEnvironmentVariable("DALVAVO_STORAGE") == null)
+                Environment.SetEnvironmentVariable("DALVAVO_STORAGE", Path.Combine(Path.GetTempPath(), "DalvaVoTests" + Environment.ProcessId));
 
-            GameDriver driver = null;
+            ProcessStartInfo start = new ProcessStartInfo("dotnet");
+            start.ArgumentList.Add("exec");
+            start.ArgumentList.Add(typeof(GameDriver).Assembly.Location);
+            start.ArgumentList.Add(script.Method.DeclaringType.FullName);
+            start.ArgumentList.Add(script.Method.Name);
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            using (Process game = Process.Start(start))
+            {
+                Task<string> output = game.StandardOutput.ReadToEndAsync();
+                string errors = game.StandardError.ReadToEnd();
+                game.WaitForExit();
+                Assert.True(game.ExitCode == 0, errors + output.Result);
+            }
+        }
+
+        /// <summary>
+        /// The game process: plays the script that the arguments name.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            Func<GameDriver, IEnumerable<Func<bool>>> script = (Func<GameDriver, IEnumerable<Func<bool>>>)Delegate.CreateDelegate(
+                typeof(Func<GameDriver, IEnumerable<Func<bool>>>),
+                typeof(GameDriver).Assembly.GetType(args[0]).GetMethod(args[1], BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static));
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+
+            GameDriver driver;
             using (global::DalvaVo.DalvaVo game = new global::DalvaVo.DalvaVo())
             {
                 driver = new GameDriver(game, script);
                 game.Components.Add(driver);
                 game.Run();
             }
-            Keyboard.Clear();
-            Assert.True(driver.finished || driver.closeExpected, "the game closed before the script ended");
+            if (!driver.finished && !driver.closeExpected)
+                throw new InvalidOperationException("the game closed before the script ended");
+            return 0;
         }
-
-        /// <summary>
-        /// A storage folder of this test run's own.
-        /// </summary>
-        public static readonly string TestStorage = Path.Combine(Path.GetTempPath(), "DalvaVoTests" + Environment.ProcessId);
 
         public override void Update(GameTime gameTime)
         {
@@ -119,12 +139,12 @@ namespace DalvaVo.Tests
         }
 
         /// <summary>
-        /// The last step of a script that expects the game to close by itself.
+        /// Says that the game is to close by itself from the next step on; the step that
+        /// follows waits for that.
         /// </summary>
-        public Func<bool> GameCloses()
+        public void ExpectClose()
         {
             closeExpected = true;
-            return () => false;
         }
 
         public Func<bool> Frames(int count)

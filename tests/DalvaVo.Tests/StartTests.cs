@@ -41,8 +41,9 @@ namespace DalvaVo.Tests
 
             yield return d.Press(Keys.Enter);
             yield return d.Until<MessageBoxScreen>();
+            d.ExpectClose();
             yield return d.Press(Keys.Enter);
-            yield return d.GameCloses();
+            yield return () => false;
         }
     }
 }
