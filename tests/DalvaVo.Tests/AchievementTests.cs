@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using DalvaVo;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Highscores2;
 using Xunit;
 
 namespace DalvaVo.Tests
@@ -26,12 +26,12 @@ namespace DalvaVo.Tests
         [Fact]
         public void PlayShowsOnTheProgressPageThenXStepsThroughTheTablesAndBLeaves()
         {
-            ForgetAllProgress();
             GameDriver.Play(ProgressPage);
         }
 
         static IEnumerable<Func<bool>> ProgressPage(GameDriver d)
         {
+            ForgetAllProgress();
             foreach (Func<bool> step in SignIn(d))
                 yield return step;
 
@@ -70,12 +70,12 @@ namespace DalvaVo.Tests
         [Fact]
         public void AnUnlockShowsAnAwardmentPopup()
         {
-            ForgetAllProgress();
             GameDriver.Play(Popup);
         }
 
         static IEnumerable<Func<bool>> Popup(GameDriver d)
         {
+            ForgetAllProgress();
             foreach (Func<bool> step in SignIn(d))
                 yield return step;
 
@@ -88,15 +88,13 @@ namespace DalvaVo.Tests
         [Fact]
         public void AGamersProgressComesBackInTheNextRun()
         {
-            ForgetAllProgress();
             GameDriver.Play(PlayAndSave);
-            // The next run starts from the file alone.
-            global::Highscores2.Storage.Instance.ClearLoaded();
             GameDriver.Play(SignInAndFindTheProgress);
         }
 
         static IEnumerable<Func<bool>> PlayAndSave(GameDriver d)
         {
+            ForgetAllProgress();
             foreach (Func<bool> step in SignIn(d))
                 yield return step;
             Achievements.RegisterEvent(AchievementType.Rounds);
@@ -155,15 +153,12 @@ namespace DalvaVo.Tests
         }
 
         /// <summary>
-        /// Other tests of this run share the storage folder: start without any stored entry.
+        /// The tests of a run share the storage folder: the game forgets every stored entry.
         /// </summary>
         static void ForgetAllProgress()
         {
-            string file = Path.Combine(GameDriver.TestStorage, global::Highscores2.Storage.FileName);
-            if (File.Exists(file))
-                File.Delete(file);
-            if (global::Highscores2.Storage.Instance != null)
-                global::Highscores2.Storage.Instance.ClearLoaded();
+            Storage.Instance.ClearLoaded();
+            Storage.Instance.StartSaving();
         }
 
         /// <summary>
