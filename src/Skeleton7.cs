@@ -1,4 +1,4 @@
-// Compile-only skeleton of the combat classes (issue 7); replaced by the real classes.
+// Compile-only skeleton of the world, navigation mesh and collision classes (issue 7); replaced by the real classes.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -6,33 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DalvaVo
 {
-    public class GameplayObject { public Vector2 Position; }
-    public class Ship : GameplayObject
-    {
-        public float BaubleCount; public bool IsArtificial; public int UniqueIndex; public int WeaponIndex;
-        public List<LaserProjectile> Projectiles = new List<LaserProjectile>();
-        public Weapon Weapon;
-        public void TriggerPFX(Vector2 position, int type) { }
-    }
-    public abstract class PowerUp : GameplayObject
-    {
-        protected PowerUp(ParticleEffectType particleEffectType) { }
-        public abstract void Draw(float elapsedTime, SpriteBatch spriteBatch);
-        protected void Draw(float elapsedTime, SpriteBatch spriteBatch, Texture2D sprite, Rectangle? sourceRectangle) { }
-        protected void Draw(float elapsedTime, SpriteBatch spriteBatch, Texture2D sprite, Rectangle? sourceRectangle, Color color) { }
-        public virtual bool Touch(GameplayObject target) { return true; }
-    }
-    public abstract class Weapon
-    {
-        protected Ship owner; protected float fireDelay; protected string fireSoundEffect;
-        protected Weapon(Ship owner) { this.owner = owner; }
-        protected abstract void CreateProjectiles(Vector2 direction);
-    }
-    public class GhostWeapon : Weapon { public GhostWeapon(Ship owner) : base(owner) { } protected override void CreateProjectiles(Vector2 direction) { } }
-    public class ThreeWayLaserWeapon : Weapon { public ThreeWayLaserWeapon(Ship owner) : base(owner) { } protected override void CreateProjectiles(Vector2 direction) { } }
-    public class LaserProjectile : GameplayObject { public LaserProjectile(Ship owner, Vector2 direction) { } public void Initialize() { } }
-    public class Behavior { protected Ship shipOBJ; protected Behavior(Ship ship) { shipOBJ = ship; } }
-    public class Bauble { public Vector2 Position; public float Radius; public float Mass; }
     public class World
     {
         public static Rectangle dimensions = new Rectangle(0, 0, 1280, 720);
