@@ -97,13 +97,13 @@ namespace DalvaVo.Tests
         [Fact]
         public void AStarFindsTheShortestPathOrNone()
         {
-            // Two hops up and over (283) or three hops along the bottom (200); an island apart.
-            MeshNode a = Node(0, 0, 0), b = Node(1, 100, 100), c = Node(2, 100, 0), e = Node(3, 150, 0);
-            MeshNode d = Node(4, 200, 0), island = Node(5, 500, 500);
-            Link(a, b); Link(b, d); Link(a, c); Link(c, e); Link(e, d);
+            // Two hops up and over (5.66) or four hops along the bottom (4); an island apart.
+            MeshNode a = Node(0, 0, 0), b = Node(1, 2, 2), c = Node(2, 1, 0), e = Node(3, 2, 0);
+            MeshNode f = Node(4, 3, 0), d = Node(5, 4, 0), island = Node(6, 9, 9);
+            Link(a, b); Link(b, d); Link(a, c); Link(c, e); Link(e, f); Link(f, d);
             AStar aStar = new AStar(new EuclideanPathHeuristic());
 
-            Assert.Equal(new[] { a, c, e, d }, aStar.FindPath(a, d));
+            Assert.Equal(new[] { a, c, e, f, d }, aStar.FindPath(a, d));
             Assert.Null(aStar.FindPath(a, island));
         }
 
