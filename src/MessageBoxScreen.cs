@@ -64,13 +64,21 @@ namespace DalvaVo
 
         public override void Draw(GameTime gameTime)
         {
-            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
+            DrawMessage(ScreenManager, gradientTexture, message, TransitionAlpha);
+        }
 
-            // Darken the screens beneath the popup.
-            ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
+        /// <summary>
+        /// Darkens the screens beneath a popup and draws its message in the middle of the
+        /// screen, on the gradient background.
+        /// </summary>
+        internal static void DrawMessage(ScreenManager screenManager, Texture2D gradientTexture, string message, byte transitionAlpha)
+        {
+            SpriteBatch spriteBatch = screenManager.SpriteBatch;
+            SpriteFont font = screenManager.Font;
 
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
+            screenManager.FadeBackBufferToBlack(transitionAlpha * 2 / 3);
+
+            Viewport viewport = screenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
             Vector2 textSize = font.MeasureString(message);
             Vector2 textPosition = (viewportSize - textSize) / 2;
@@ -81,7 +89,7 @@ namespace DalvaVo
             Rectangle backgroundRectangle = new Rectangle((int)textPosition.X - hPad, (int)textPosition.Y - vPad,
                                                           (int)textSize.X + hPad * 2, (int)textSize.Y + vPad * 2);
 
-            Color color = Color.White * (TransitionAlpha / 255f);
+            Color color = Color.White * (transitionAlpha / 255f);
 
             spriteBatch.Begin();
             spriteBatch.Draw(gradientTexture, backgroundRectangle, color);

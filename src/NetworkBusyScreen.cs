@@ -49,22 +49,7 @@ namespace DalvaVo
 
         public override void Draw(GameTime gameTime)
         {
-            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-
-            ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
-
-            Vector2 textSize = font.MeasureString(message);
-            Vector2 textPosition = (new Vector2(viewport.Width, viewport.Height) - textSize) / 2;
-            Rectangle backgroundRectangle = new Rectangle((int)textPosition.X - 32, (int)textPosition.Y - 16,
-                                                          (int)textSize.X + 64, (int)textSize.Y + 32);
-            Color color = Color.White * (TransitionAlpha / 255f);
-
-            spriteBatch.Begin();
-            spriteBatch.Draw(gradientTexture, backgroundRectangle, color);
-            spriteBatch.DrawString(font, message, textPosition, color);
-            spriteBatch.End();
+            MessageBoxScreen.DrawMessage(ScreenManager, gradientTexture, message, TransitionAlpha);
         }
     }
 
