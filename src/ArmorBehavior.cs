@@ -17,7 +17,7 @@ namespace DalvaVo
         
         public bool CheckForPowerUps()
         {
-            var powerups = from myPowerUp in World.powerUps select myPowerUp;
+            var powerups = from myPowerUp in World.powerUps where myPowerUp != null select myPowerUp;
             var powerup = powerups.FirstOrDefault();
             // No power-up clears the stored location.
             if (powerup == null)

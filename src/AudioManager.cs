@@ -208,7 +208,7 @@ namespace DalvaVo
             // Returns the taunt length in seconds, or 0 when no taunt was played.
             float duration = 0.0f;
 
-            if (tauntListCopy.Count < 1)
+            if (tauntListCopy != null && tauntListCopy.Count < 1)
             {
                 FillTauntList();
             }
@@ -252,7 +252,7 @@ namespace DalvaVo
             // silence.
             MediaPlayer.Stop();
 
-            if (musicListCopy.Count < 1)
+            if (musicListCopy != null && musicListCopy.Count < 1)
             {
                 FillMusicList();
             }
@@ -306,12 +306,12 @@ namespace DalvaVo
         {
             instance = null;
 
-            if (loopMusicListCopy.Count < 1)
+            if (loopMusicListCopy != null && loopMusicListCopy.Count < 1)
             {
                 FillLoopMusicList();
             }
 
-            if (loopMusicListCopy.Count < 1)
+            if (audioManager == null || soundList == null || loopMusicListCopy.Count < 1)
                 return;
 
             int rand = rndGen.Next(0, loopMusicListCopy.Count);

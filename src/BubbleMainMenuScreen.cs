@@ -343,11 +343,16 @@ namespace DalvaVo
 
                 ScreenManager.AddScreen(busyScreen);
             }
-            catch
+            catch (Exception exception)
             {
+                MessageBoxScreen messageBox = new MessageBoxScreen(
+                     "Failed joining the session (" + exception.Message + ").");
+                messageBox.Accepted += FailedMessageBox;
+                messageBox.Cancelled += FailedMessageBox;
+                ScreenManager.AddScreen(messageBox);
             }
-            // The pending invite and a forced menu rebuild happen even when the call above threw,
-            // so a failed invite is not tried again.
+            // The pending invite and a forced menu rebuild happen even when the call above threw
+            // (after its message box), so a failed invite is not tried again.
             ScreenManager.invited = null;
             updateState = true;
         }

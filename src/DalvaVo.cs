@@ -161,6 +161,9 @@ namespace DalvaVo
             string message = "Gamer error: " + e.Message;
             string[] buttons = new string[] { "Bah!" };
 
+            // The Guide shows one message box at a time: an error that arrives while it is on
+            // screen is not shown.
+            if (Guide.IsVisible) return;
             // Fire-and-forget: the callback is empty and the result is not ended, so the player's
             // choice is ignored.
             IAsyncResult async = Guide.BeginShowMessageBox(
@@ -209,10 +212,10 @@ namespace DalvaVo
 
             int lineSpace = 15;
 
-            // Each new line dims every older line by 10 alpha; the byte wraps after 26 steps, but
-            // the list caps below that.
+            // Each new line dims every older line by 10 alpha, down to 0; the two heading entries
+            // stay in the list, so they reach it.
             for (int i = 0; i < WorldRules.scoreSharingEvents.Count; i++)
-                WorldRules.scoreSharingEvents[i].Color.A -= 10;  
+                WorldRules.scoreSharingEvents[i].Color.A = (byte)Math.Max(0, WorldRules.scoreSharingEvents[i].Color.A - 10);  
 
             Text t = new Text(new Vector2(100, 550 + (WorldRules.scoreSharingEvents.Count) * lineSpace), str);
             WorldRules.scoreSharingEvents.Add(t);

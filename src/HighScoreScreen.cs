@@ -599,7 +599,7 @@ namespace DalvaVo
                     Highscore h = highscores[i];
 
                     // The signed-in player's own rows are tinted light gray.
-                    if (Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag == h.Gamertag)
+                    if (Gamer.SignedInGamers[WorldRules.controllingPlayer] != null && Gamer.SignedInGamers[WorldRules.controllingPlayer].Gamertag == h.Gamertag)
                     {
                         color = Color.LightGray;
                     }
@@ -609,7 +609,7 @@ namespace DalvaVo
                     if(debug) hiscoreText.Add(new Text(new Vector2(460, sy + s * i) + rel, h.Gametype, color));
 
                     if (AchievementManager.gametypes[gametypeFilter].Contains("Fast"))
-                        hiscoreText.Add(new Text(new Vector2(740 - NRFont.MeasureString(h.Score.ToString()).X * 0.4f * 1.1f, sy + s * i) + rel, (h.Score * -0.001f).ToString("0.000"), color));
+                        hiscoreText.Add(new Text(new Vector2(740 - NRFont.MeasureString((h.Score * -0.001f).ToString("0.000")).X * 0.4f * 1.1f, sy + s * i) + rel, (h.Score * -0.001f).ToString("0.000"), color));
                     else
                         hiscoreText.Add(new Text(new Vector2(660, sy + s * i) + rel, h.Score.ToString(), color));
 
@@ -680,7 +680,7 @@ namespace DalvaVo
 
                     // Only the controlling player's own entries fill the page. Other gamers'
                     // entries are only collected into HeroGamersList.
-                    if (g.Gamertag != null && h.Gamertag == g.Gamertag)
+                    if (g != null && g.Gamertag != null && h.Gamertag == g.Gamertag)
                     {
                         // achNoteText[3] carries both the gamertag label and the first statistic
                         // column. Columns are centred at x 310, 446 and 582.
@@ -734,7 +734,7 @@ namespace DalvaVo
             if (hiscoreText.Count == 0)
             {
                 // While the gamertag is unavailable, "Loading Data" is shown in the name slot.
-                if (g.Gamertag != null) hiscoreText.Add(new Text(new Vector2(240, 85) + rel, g.Gamertag)); else hiscoreText.Add(new Text(new Vector2(240, 85) + rel, "Loading Data"));
+                if (g != null && g.Gamertag != null) hiscoreText.Add(new Text(new Vector2(240, 85) + rel, g.Gamertag)); else hiscoreText.Add(new Text(new Vector2(240, 85) + rel, "Loading Data"));
 
                 hiscoreText.Add(new Text(new Vector2(612-NRFont.MeasureString("0").X, 165) + rel, "0"));
                 hiscoreText.Add(new Text(new Vector2(310-NRFont.MeasureString("0").X/2, 270) + rel, "0"));

@@ -237,7 +237,7 @@ namespace DalvaVo
 
             Color frameColor = Color.DarkOrange;
 
-            Color shadowColor = Color.Black * 0.7f;
+            Color shadowColor = Color.Black * 0.7f * alpha;
 
             if (type == PopupScreenType.Mission)
                 frameColor = Color.Green ;
@@ -246,7 +246,7 @@ namespace DalvaVo
            
 
             Vector2 shadowOffset = new Vector2(2, 3);
-            Color mainTextColor = frameColor;
+            Color mainTextColor = frameColor * alpha;
 
             const int padding = 120;
             // The frame is at least 600 by 200 and sits 120 pixels wider than the text on each
@@ -259,7 +259,7 @@ namespace DalvaVo
 
             if (TransitionAlpha >= transitionThreshold)
             {
-                ScreenManager.SpriteBatch.Draw(frameTexture, position, srcRectangle, Color.White);
+                ScreenManager.SpriteBatch.Draw(frameTexture, position, srcRectangle, Color.White * alpha);
                 ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, message, textPosition + shadowOffset, shadowColor, 0, new Vector2(textSize.X / 2, textSize.Y / 2), 1, SpriteEffects.None, 0);
                 ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, message, textPosition, mainTextColor, 0, new Vector2(textSize.X / 2, textSize.Y / 2), 1, SpriteEffects.None, 0);
 
@@ -272,11 +272,11 @@ namespace DalvaVo
            // Prompt labels draw even while the frame is hidden below transitionThreshold; only the
            // B icon is skipped when its text is empty.
            usagePosition.Y = usagePosition.Y + -4;
-            ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextA), new Vector2(usagePosition.X - 25, usagePosition.Y - 15), Color.White, 0, Vector2.Zero, .7f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextA), new Vector2(usagePosition.X - 25, usagePosition.Y - 15), Color.White * alpha, 0, Vector2.Zero, .7f, SpriteEffects.None, 0);
             usagePosition.Y = usagePosition.Y + (ScreenManager.Font.LineSpacing + 15);
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, userTextB, usagePosition, mainTextColor);
             if (userTextB.Length > 0)
-                ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextB), new Vector2(usagePosition.X - 25, usagePosition.Y - 15), Color.White, 0, Vector2.Zero, .7f, SpriteEffects.None, 0);
+                ScreenManager.SpriteBatch.DrawString(buttonsFont, getButtonCharacter(userTextB), new Vector2(usagePosition.X - 25, usagePosition.Y - 15), Color.White * alpha, 0, Vector2.Zero, .7f, SpriteEffects.None, 0);
             ScreenManager.SpriteBatch.End();
         }
 

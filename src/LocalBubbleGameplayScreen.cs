@@ -249,6 +249,7 @@ namespace DalvaVo
                 Rectangle bubbleRectangle = new Rectangle(i * bubbleWidth, spriteRow * bubbleWidth, bubbleWidth, bubbleWidth);
 
                 bubbleSpriteSheet.GetData(0, bubbleRectangle, pixels, 0, bubbleWidth * bubbleWidth);
+                if (BubbleRules.bubbleImages[i + 1] != null) BubbleRules.bubbleImages[i + 1].Dispose();
                 BubbleRules.bubbleImages[i + 1] = new Texture2D(graphicsDevice, bubbleWidth, bubbleWidth);
                 BubbleRules.bubbleImages[i + 1].SetData(pixels, 0, bubbleWidth * bubbleWidth);
             }
@@ -488,7 +489,7 @@ namespace DalvaVo
                 if (!timeRecorded)
                 {
                     BubbleRules.playerResponseTime[(int)WorldRules.controllingPlayer] = BubbleRules.gameClockTime / 1000;
-                    timeRecorded = false;
+                    timeRecorded = true;
                 }
 
                 ScreenManager.RemoveScreen(this);
@@ -1031,7 +1032,7 @@ namespace DalvaVo
                 scale = 400 / this.ScreenManager.Font.MeasureString(digittext).X;
                 sb.DrawString(this.ScreenManager.Font, digittext, new Vector2(640, 100), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha), 0,
                     new Vector2(this.ScreenManager.Font.MeasureString(digittext).X / 2, 0), scale, 0, 0);
-                digittext = (BubbleRules.gameClockTime / 1000).ToString() + "." + (BubbleRules.gameClockTime % 1000).ToString();
+                digittext = (BubbleRules.gameClockTime / 1000).ToString() + "." + (BubbleRules.gameClockTime % 1000).ToString("000");
                 scale = 400 / this.ScreenManager.Font.MeasureString(digittext).X;
                 // Caps short time strings at 2.5x so they do not grow very large.
                 if (scale > 2.5f) scale = 2.5f;
@@ -1181,9 +1182,9 @@ namespace DalvaVo
                 if (levelReturnValue == LevelReturnValue.LevelCompleted)
                     ScreenManager.SpriteBatch.Draw(levelCompletedTexture, new Vector2(640 - levelCompletedTexture.Width / 2, 300), Color.White);
                 if (levelReturnValue == LevelReturnValue.DeadLineReached)
-                    ScreenManager.SpriteBatch.Draw(levelFailedTexture, new Vector2(640 - levelCompletedTexture.Width / 2, 300), Color.White);
+                    ScreenManager.SpriteBatch.Draw(levelFailedTexture, new Vector2(640 - levelFailedTexture.Width / 2, 300), Color.White);
                 if (levelReturnValue == LevelReturnValue.GameOver)
-                    ScreenManager.SpriteBatch.Draw(GameOverTexture, new Vector2(640 - levelCompletedTexture.Width / 2, 300), Color.White);
+                    ScreenManager.SpriteBatch.Draw(GameOverTexture, new Vector2(640 - GameOverTexture.Width / 2, 300), Color.White);
 
                 if (ShowHurry) ScreenManager.SpriteBatch.Draw(hurryTexture, new Vector2(640 - hurryTexture.Width / 2, 100), Color.White);
                 ScreenManager.SpriteBatch.Draw(dangerLineTexture, new Vector2(384, BubbleRules.deadlineY), Color.White);

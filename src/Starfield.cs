@@ -283,9 +283,9 @@ namespace DalvaVo
                     int snowflakeWidth = (int)(snowflakeTexture[i % 7].Width );
                     int snowflakeHeight = (int)(snowflakeTexture[i % 7].Height);
                     // The drawn size shrinks with the layer number, for example 90 / 3 = 30 pixels
-                    // on layer 3.
-                    snowflakeWidth = (int)(SnowflakeSize / scaleMod);
-                    snowflakeHeight = (int)(SnowflakeSize / scaleMod);
+                    // on layer 3; layer 0 is drawn at layer 1's size.
+                    snowflakeWidth = (int)(SnowflakeSize / Math.Max(scaleMod, 1));
+                    snowflakeHeight = (int)(SnowflakeSize / Math.Max(scaleMod, 1));
 
                     // A star that leaves one edge re-enters at the opposite edge, at a random
                     // point along it. The size margin keeps the sprite fully off-screen before it
@@ -321,18 +321,18 @@ namespace DalvaVo
                     {
                         if (drawCharacter)
                         spriteBatch.Draw(snowflakeFGTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                (int)(SnowflakeSize / scaleMod),
-                                                                                (int)(SnowflakeSize / scaleMod)), null, layerColors[scaleMod], i % 2== 0? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / scaleMod);
+                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
+                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod], i % 2== 0? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                         rotation = 0;
                         spriteBatch.Draw(snowflakeTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                (int)(SnowflakeSize / scaleMod),
-                                                                                (int)(SnowflakeSize / scaleMod)), null, layerColors[scaleMod] * 0.7f, 0, new Vector2(snowflakeTexture[i % 7].Width / 2, snowflakeTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / scaleMod);
+                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
+                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod] * 0.7f, 0, new Vector2(snowflakeTexture[i % 7].Width / 2, snowflakeTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                         if (drawCharacter)
                             spriteBatch.Draw(snowflakeFGTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                    (int)(SnowflakeSize / scaleMod),
-                                                                                    (int)(SnowflakeSize / scaleMod)), null, layerColors[scaleMod], i % 2 == 0 ? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / scaleMod);
+                                                                                    (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
+                                                                                    (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod], i % 2 == 0 ? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                     }
                     else 

@@ -134,6 +134,14 @@ namespace DalvaVo
             textPosition.Y = 580;
         }
 
+        /// <summary>
+        /// Releases the video player when the screen is removed.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            vidPlayer.Dispose();
+        }
+
         #endregion
 
 

@@ -68,6 +68,32 @@ namespace DalvaVo.Tests
         }
 
         [Fact]
+        public void TheProgressPageAndTablesStayUpWhenTheProfileSignsOut()
+        {
+            GameDriver.Play(SignedOutProgressPage);
+        }
+
+        static IEnumerable<Func<bool>> SignedOutProgressPage(GameDriver d)
+        {
+            ForgetAllProgress();
+            Storage.Instance.AddHighscore(new Highscore(DateTime.Now, "Player One", AchievementManager.gametypes[1], -12345, 1, "ScoreL"), false);
+            foreach (Func<bool> step in SignIn(d))
+                yield return step;
+            yield return d.Press(Keys.Down);
+            yield return d.Press(Keys.Down);
+            yield return d.Press(Keys.Enter);
+            yield return d.Until<HighScoreScreen>();
+
+            Gamer.SignedInGamers.SignOutAll();
+            yield return d.Frames(10);
+            Assert.Equal("Loading Data", Texts(d.Top)[0]);
+
+            yield return d.Press(Keys.X);
+            Assert.Contains("Player One", Texts(d.Top));
+            Assert.Contains("12.345", Texts(d.Top));
+        }
+
+        [Fact]
         public void AnUnlockShowsAnAwardmentPopup()
         {
             GameDriver.Play(Popup);

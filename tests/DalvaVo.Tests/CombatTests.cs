@@ -76,6 +76,17 @@ namespace DalvaVo.Tests
         }
 
         [Fact]
+        public void ArmorBehaviorFindsAPowerUpBehindAnEmptySlot()
+        {
+            PowerUp powerUp = new X2PowerUp { Position = new Vector2(300, 200) };
+            World.powerUps = new PowerUp[] { null, powerUp };
+            ArmorBehavior behavior = new ArmorBehavior(new Ship { Position = new Vector2(100, 100) });
+
+            Assert.True(behavior.CheckForPowerUps());
+            Assert.Equal(powerUp.Position, behavior.PowerUpLocation);
+        }
+
+        [Fact]
         public void PathPlannerHandsOutSubGoalsAroundABauble()
         {
             // A 4 x 3 grid of 320 x 240 nodes; the bauble hides the goal from the top row's left.

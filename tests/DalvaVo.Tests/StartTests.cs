@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalvaVo;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -21,6 +22,9 @@ namespace DalvaVo.Tests
             yield return d.Until<InPlayMessageScreen>();
             Assert.IsType<BackgroundScreen>(d.Screens[0]);
             Assert.IsType<SplashMenuScreen>(d.Screens[1]);
+            // The menu background's bubbles, every layer of them, stay on or beside the screen.
+            Assert.All((Vector2[])GameDriver.Field(GameDriver.Field(d.Screens[0], "starfield"), "stars"),
+                star => Assert.True(star.X > -200 && star.X < 1480 && star.Y > -200 && star.Y < 920, star.ToString()));
 
             yield return d.Press(Keys.Enter);
             yield return d.Until<SplashMenuScreen>();
