@@ -321,18 +321,18 @@ namespace DalvaVo
                     {
                         if (drawCharacter)
                         spriteBatch.Draw(snowflakeFGTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
-                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod], i % 2== 0? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
+                                                                                snowflakeWidth,
+                                                                                snowflakeHeight), null, layerColors[scaleMod], i % 2== 0? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                         rotation = 0;
                         spriteBatch.Draw(snowflakeTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
-                                                                                (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod] * 0.7f, 0, new Vector2(snowflakeTexture[i % 7].Width / 2, snowflakeTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
+                                                                                snowflakeWidth,
+                                                                                snowflakeHeight), null, layerColors[scaleMod] * 0.7f, 0, new Vector2(snowflakeTexture[i % 7].Width / 2, snowflakeTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                         if (drawCharacter)
                             spriteBatch.Draw(snowflakeFGTexture[i % 7], new Rectangle((int)stars[i].X, (int)stars[i].Y,
-                                                                                    (int)(SnowflakeSize / Math.Max(scaleMod, 1)),
-                                                                                    (int)(SnowflakeSize / Math.Max(scaleMod, 1))), null, layerColors[scaleMod], i % 2 == 0 ? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
+                                                                                    snowflakeWidth,
+                                                                                    snowflakeHeight), null, layerColors[scaleMod], i % 2 == 0 ? rotation * i : rotation * (-1) * i, new Vector2(snowflakeFGTexture[i % 7].Width / 2, snowflakeFGTexture[i % 7].Height / 2), SpriteEffects.None, (1.0f) / Math.Max(scaleMod, 1));
                         
                     }
                     else 
