@@ -98,18 +98,17 @@ namespace DalvaVo
             int goalIndex;
 
 
-            // Despite their names, startIndex holds the goal's node and goalIndex holds the ship's
-            // node, so the lookup below reads the row of the ship's node and the column of the
-            // goal's node.
-            startIndex = world.NavigationMesh.FindEnclosingMeshNode2(Goal).Index;
-           goalIndex = world.NavigationMesh.FindEnclosingMeshNode(entity.Position).Index;
+            // The lookup below reads the row of the ship's node and the column of the goal's
+            // node.
+            goalIndex = world.NavigationMesh.FindEnclosingMeshNode2(Goal).Index;
+           startIndex = world.NavigationMesh.FindEnclosingMeshNode(entity.Position).Index;
 
             if (startIndex != goalIndex)
             {
 
                 // A null entry means the cache holds no route between these nodes, and the goal is
                 // dropped.
-                plannedPath =  WorldRules.PlannedPaths[goalIndex, startIndex];
+                plannedPath =  WorldRules.PlannedPaths[startIndex, goalIndex];
                 if (plannedPath == null)
                 {
                     CancelGoal();
