@@ -29,7 +29,7 @@ namespace DalvaVo
             return true;
         }
 
-        public bool CheckForPowerUps2()
+        public bool CheckForClosestPowerUp()
         {
             // Find closest powerup
             float smallestValue = (float)Math.Pow(10,14);
@@ -59,7 +59,7 @@ namespace DalvaVo
         /// Each ship maps to a fixed slot, e.g. UniqueIndex 7 with 3 slots picks slot 1. A null
         /// slot returns false without clearing PowerUpLocation.
         /// </summary>
-        public bool CheckForPowerUps3()
+        public bool CheckForPowerUpByShipIndex()
         {
             // Pick a powerup by the ship's unique index
             int choice = shipOBJ.UniqueIndex % World.powerUps.Count();

@@ -92,7 +92,7 @@ namespace DalvaVo
         /// The node whose area holds the position; outside the mesh, the node whose centre is
         /// nearest. Goals may lie off the mesh, on its edge for instance.
         /// </summary>
-        public MeshNode FindEnclosingMeshNode2(Vector2 position)
+        public MeshNode FindEnclosingOrNearestMeshNode(Vector2 position)
         {
             MeshNode enclosing = FindEnclosingMeshNode(position);
             if (enclosing != null)

@@ -73,7 +73,7 @@ namespace DalvaVo
             PlanPathToGoal();
 
         }
-        public void SetRandomGoal2(int botShipUniqueID)
+        public void SetGoalByShipIndex(int botShipUniqueID)
         {
             // The ID is used directly as an index into Meshes, so it must be smaller than the mesh
             // count.
@@ -100,7 +100,7 @@ namespace DalvaVo
 
             // The lookup below reads the row of the ship's node and the column of the goal's
             // node.
-            goalIndex = world.NavigationMesh.FindEnclosingMeshNode2(Goal).Index;
+            goalIndex = world.NavigationMesh.FindEnclosingOrNearestMeshNode(Goal).Index;
            startIndex = world.NavigationMesh.FindEnclosingMeshNode(entity.Position).Index;
 
             if (startIndex != goalIndex)

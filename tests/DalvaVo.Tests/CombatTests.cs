@@ -69,9 +69,9 @@ namespace DalvaVo.Tests
 
             Assert.True(behavior.CheckForPowerUps());
             Assert.Equal(far.Position, behavior.PowerUpLocation);
-            Assert.True(behavior.CheckForPowerUps2());
+            Assert.True(behavior.CheckForClosestPowerUp());
             Assert.Equal(near.Position, behavior.PowerUpLocation);
-            Assert.True(behavior.CheckForPowerUps3());
+            Assert.True(behavior.CheckForPowerUpByShipIndex());
             Assert.Equal(far.Position, behavior.PowerUpLocation);
         }
 
