@@ -167,9 +167,9 @@ namespace DalvaVo
                 }
             }
 
-            Viewport viewport2 = ScreenManager.GraphicsDevice.Viewport;
+            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            Vector2 viewportSize = new Vector2(viewport2.Width, viewport2.Height);
+            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             // The titlePosition is used to place the header.
             Vector2 titlePosition = new Vector2(viewportSize.X / 2, viewportSize.Y * 0.12f);

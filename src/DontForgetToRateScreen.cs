@@ -39,7 +39,7 @@ namespace DalvaVo
 
         SpriteFont smallFont;
 
-		Texture2D titleTexture0;
+		Texture2D titleTexture;
 		Texture2D questionBoxTexture;
                 
 
@@ -109,7 +109,7 @@ namespace DalvaVo
             blankTexture = ScreenManager.Content.Load<Texture2D>("Textures/blank");
 
 			// Load in THIS_APP's name texture
-			titleTexture0 = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/high_scores_title");
+			titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Headers/high_scores_title");
 
 			// Load in the question box
 			questionBoxTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/ScrollScreen");
@@ -188,7 +188,7 @@ namespace DalvaVo
 			Color frameClr = Color.White;
 			Vector2 savePos = Vector2.Zero;
 
-			Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture0.Width) / 2, viewportSize.Y * 0.03f);
+			Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * 0.03f);
 			
 			// Query Box Position/Color
 
@@ -227,7 +227,7 @@ namespace DalvaVo
 
 			Color color = Color.Lerp(
 			Color.DeepSkyBlue, Color.White, .2f);
-			ScreenManager.SpriteBatch.Draw(titleTexture0, titlePosition,
+			ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition,
 				new Color(color.R, color.G, color.B, TransitionAlpha));
 
 			// Transitionp Progress bar

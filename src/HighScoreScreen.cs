@@ -75,7 +75,7 @@ namespace DalvaVo
 
         SpriteFont NRFont;
 
-        Texture2D titleTexture0;
+        Texture2D titleTexture;
         Texture2D exitTexture;
         Texture2D padlockTexture;
 
@@ -198,7 +198,7 @@ namespace DalvaVo
             }
 
 
-            titleTexture0 = ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/PlayerProgressScreen");
+            titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Screens/PlayerProgressScreen");
             exitTexture = ScreenManager.Game.Content.Load<Texture2D>("XNextBBack");
             padlockTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/Padlock");
 
@@ -274,7 +274,7 @@ namespace DalvaVo
             {
                 // Rebuilt every frame, so values that arrive after Storage.StartLoading finishes
                 // show up with no extra trigger.
-                BuildGamerProgressTexts2(Gamer.SignedInGamers[WorldRules.controllingPlayer]);
+                BuildGamerProgressTexts(Gamer.SignedInGamers[WorldRules.controllingPlayer]);
             }
             else
             {
@@ -427,12 +427,12 @@ namespace DalvaVo
             int timeMult = r.Next(10) + 1;
             // Backdates by up to 65535 × 10^9 ticks, where a tick is 100 ns. That is roughly 0 to
             // 6.55 × 10^6 seconds, about 76 days.
-            Highscore sb = new Highscore(
+            Highscore hs = new Highscore(
                 new DateTime(Timing.NowTicks - (r.Next() & 65535) * 1000000000L),
                 name,
                 AchievementManager.gametypes[r.Next(AchievementManager.gametypes.Length)],
                 r.Next(10000) * 10 * timeMult, timeMult, "ScoreL");
-            Storage.Instance.AddHighscore(sb, network);
+            Storage.Instance.AddHighscore(hs, network);
         }
 
         private void AddHighscore(string name, bool network, bool sharable)
@@ -452,12 +452,12 @@ namespace DalvaVo
             // BuildHighscoreTexts shows -Score/1000 with three decimals.
             if (AchievementManager.gametypes[gametype].Contains("Fast")) multD = -1;
 
-            Highscore sb = new Highscore(
+            Highscore hs = new Highscore(
                 new DateTime(Timing.NowTicks - (r.Next() & 65535) * 1000000000L),
                 name,
                 AchievementManager.gametypes[gametype],
                 r.Next(10000) * 10 * timeMult * multD, timeMult, datatype);
-            Storage.Instance.AddHighscore(sb, network);
+            Storage.Instance.AddHighscore(hs, network);
         }
 
         private void AddHighscore(string name, bool network, bool sharable, int score, int statistic, string gameType)
@@ -465,12 +465,12 @@ namespace DalvaVo
             string datatype = "ScoreL";
             if (sharable) datatype = "ScoreS";
 
-            Highscore sb = new Highscore(
+            Highscore hs = new Highscore(
                 new DateTime(Timing.NowTicks),
                 name,
                 gameType,
                 score, statistic, datatype);
-            Storage.Instance.AddHighscore(sb, network);
+            Storage.Instance.AddHighscore(hs, network);
         }
 
         private void AddProgressData(string name, int starts, int rounds, int roundfail, int roundreached, int rank, int bubblesets, int backgrounds)
@@ -480,7 +480,7 @@ namespace DalvaVo
             // Progress values are stored as highscores under gametypes[0]. The Note tells them
             // apart, and achNoteText[0..6] maps to starts, rounds, round fails, round reached,
             // rank, bubblesets and backgrounds. Statistic is -1 because it is unused here.
-            Highscore sb = new Highscore(
+            Highscore hs = new Highscore(
                 now,
                 name,
                 AchievementManager.gametypes[0],
@@ -488,9 +488,9 @@ namespace DalvaVo
                 -1,
                 AchievementManager.achNoteText[0]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
                now,
                name,
                AchievementManager.gametypes[0],
@@ -498,9 +498,9 @@ namespace DalvaVo
                -1,
                AchievementManager.achNoteText[1]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
               now,
               name,
               AchievementManager.gametypes[0],
@@ -508,9 +508,9 @@ namespace DalvaVo
               -1,
               AchievementManager.achNoteText[2]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
              now,
              name,
              AchievementManager.gametypes[0],
@@ -518,9 +518,9 @@ namespace DalvaVo
              -1,
              AchievementManager.achNoteText[3]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
             now,
             name,
             AchievementManager.gametypes[0],
@@ -528,9 +528,9 @@ namespace DalvaVo
             -1,
             AchievementManager.achNoteText[4]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
             now,
             name,
             AchievementManager.gametypes[0],
@@ -538,9 +538,9 @@ namespace DalvaVo
             -1,
             AchievementManager.achNoteText[5]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
 
-            sb = new Highscore(
+            hs = new Highscore(
             now,
             name,
             AchievementManager.gametypes[0],
@@ -548,7 +548,7 @@ namespace DalvaVo
             -1,
             AchievementManager.achNoteText[6]);
 
-            Storage.Instance.AddHighscore(sb, false);
+            Storage.Instance.AddHighscore(hs, false);
         }
 
         private void BuildHighscoreTexts()
@@ -657,7 +657,7 @@ namespace DalvaVo
             hiscoreText.Add(new Text(new Vector2(640, 220), HeroGamersList[0]));
         }
 
-        private void BuildGamerProgressTexts2(SignedInGamer g)
+        private void BuildGamerProgressTexts(SignedInGamer g)
         {
             hiscoreText.Clear();
 
@@ -769,9 +769,8 @@ namespace DalvaVo
             {
                 if (gametypeFilter == -1)
                 {
-                    foreach (Text t2 in hiscoreText)
+                    foreach (Text t in hiscoreText)
                     {
-                        Text t = t2;
                         spriteBatch.DrawString(NRFont, t.Str,
                            t.Pos + offset,
                            t.Color, 0, new Vector2(0, 0), size*2.5f, SpriteEffects.None, 0);
@@ -779,9 +778,8 @@ namespace DalvaVo
                 }
                 else
                 {
-                    foreach (Text t2 in hiscoreText)
+                    foreach (Text t in hiscoreText)
                     {
-                        Text t = t2;
 
                         // Matched by text content, so a score row whose text contains the board
                         // title is drawn large and centred as well.
@@ -812,9 +810,8 @@ namespace DalvaVo
 
             if (debug)
             {
-                foreach (Text t2 in WorldRules.scoreSharingEvents)
+                foreach (Text t in WorldRules.scoreSharingEvents)
                 {
-                    Text t = t2;
                     spriteBatch.DrawString(NRFont, t.Str,
                        t.Pos + offset,
                        t.Color, 0, new Vector2(0, 0), size, SpriteEffects.None, 0);
@@ -870,7 +867,7 @@ namespace DalvaVo
             // begin Position
            Color color = Color.White;
             // title Position
-           Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture0.Width) / 2, viewportSize.Y * .03f);
+           Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture.Width) / 2, viewportSize.Y * .03f);
 
             // use a squared curve to slide text along top
             float slideIn = 0;
@@ -884,7 +881,7 @@ namespace DalvaVo
             ScreenManager.SpriteBatch.Begin();
 
             if (gametypeFilter == -1)
-                 ScreenManager.SpriteBatch.Draw(titleTexture0, titlePosition,
+                 ScreenManager.SpriteBatch.Draw(titleTexture, titlePosition,
                              Color.White);
 
             // RankIndex is -1 unless a rank entry was seen this frame. % 10 keeps the index inside
@@ -912,16 +909,16 @@ namespace DalvaVo
 
                     // The sheet is taken as 10 equal columns of frames. Rows are bubble sets, and
                     // the row height equals the column width.
-                    int sd = bubbleSpriteSheet.Width / 10;
+                    int bubbleWidth = bubbleSpriteSheet.Width / 10;
 
                     // Steps one frame per second, cycling through the first 8 columns.
                     int bubbleFrame = (gameTime.TotalGameTime.Seconds % 8);
 
-                    pos = new Vector2(154 + i * (sd / 2 + 60), 555) + globalOffset;
-                    // Drawn at half the frame size. Each icon is spaced sd/2 + 60 pixels from the
-                    // next.
+                    pos = new Vector2(154 + i * (bubbleWidth / 2 + 60), 555) + globalOffset;
+                    // Drawn at half the frame size. Each icon is spaced bubbleWidth/2 + 60 pixels
+                    // from the next.
                     ScreenManager.SpriteBatch.Draw(bubbleSpriteSheet,
-                        new Rectangle((int)pos.X, (int)pos.Y + 10, sd / 2, sd / 2), new Rectangle(bubbleFrame * sd, i * sd, sd, sd),
+                        new Rectangle((int)pos.X, (int)pos.Y + 10, bubbleWidth / 2, bubbleWidth / 2), new Rectangle(bubbleFrame * bubbleWidth, i * bubbleWidth, bubbleWidth, bubbleWidth),
                         bubblelockcolor, 0, Vector2.Zero, SpriteEffects.None, 0);
                   
                     ScreenManager.SpriteBatch.DrawString(NRFont, BubbleRules.BubbleSetNames[i],

@@ -941,7 +941,7 @@ namespace DalvaVo
             killGameMusic();
             ScreenManager.AddScreen(new BubbleMainMenuScreen());
         }
-        private void killGameplayScreen2()
+        private void removeGameplayScreen()
         {
             ScreenManager.RemoveScreen(this);
         }
@@ -1000,28 +1000,28 @@ namespace DalvaVo
         private void DrawScore(SpriteBatch sb, int xPos, int yPos)
         {
             // Draw background frames
-            Color col1 = Color.White, col2 = Color.White;
-            sb.Draw(GuiScoreFrameTexture, new Vector2(xPos, yPos), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha));
+            Color colorFaded = Color.White, color = Color.White;
+            sb.Draw(GuiScoreFrameTexture, new Vector2(xPos, yPos), new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha));
             // Draw score values
-            col2 = Color.Gold;
-            col1 = new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha);
+            color = Color.Gold;
+            colorFaded = new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha);
             int score = BubbleRules.playerScore[(int)WorldRules.controllingPlayer]
                         + BubbleRules.playerTotalScore[(int)WorldRules.controllingPlayer];
 
             int gameScore = BubbleRules.playerScore[(int)WorldRules.controllingPlayer];
             float scale = 0.8f;
 
-            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 35), score, col1, scale);
+            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 35), score, colorFaded, scale);
 
-            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 167), gameScore, col1, scale);
+            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 167), gameScore, colorFaded, scale);
 
-            drawGFNumber(sb, new Vector2(xPos + 93, yPos + 291), BubbleRules.currentLayout, col1, scale);
+            drawGFNumber(sb, new Vector2(xPos + 93, yPos + 291), BubbleRules.currentLayout, colorFaded, scale);
 
-            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 291), BubbleRules.gameClockTime / 1000, col1, scale);
+            drawGFNumber(sb, new Vector2(xPos + 232, yPos + 291), BubbleRules.gameClockTime / 1000, colorFaded, scale);
 
             for (int i = 0; i < BubbleRules.playerLives[(int)WorldRules.controllingPlayer]; i++)
             {
-                sb.Draw(heartTexture, new Vector2(xPos + 208 - i * heartTexture.Width, yPos + 428), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha));
+                sb.Draw(heartTexture, new Vector2(xPos + 208 - i * heartTexture.Width, yPos + 428), new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha));
             }
 
             if (levelReturnValue == LevelReturnValue.LevelCompleted)
@@ -1030,22 +1030,22 @@ namespace DalvaVo
                 digittext = "Seconds Taken";
                 // Scales "Seconds Taken" to be 400 pixels wide, centred on x = 640.
                 scale = 400 / this.ScreenManager.Font.MeasureString(digittext).X;
-                sb.DrawString(this.ScreenManager.Font, digittext, new Vector2(640, 100), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha), 0,
+                sb.DrawString(this.ScreenManager.Font, digittext, new Vector2(640, 100), new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha), 0,
                     new Vector2(this.ScreenManager.Font.MeasureString(digittext).X / 2, 0), scale, 0, 0);
                 digittext = (BubbleRules.gameClockTime / 1000).ToString() + "." + (BubbleRules.gameClockTime % 1000).ToString("000");
                 scale = 400 / this.ScreenManager.Font.MeasureString(digittext).X;
                 // Caps short time strings at 2.5x so they do not grow very large.
                 if (scale > 2.5f) scale = 2.5f;
-                sb.DrawString(this.ScreenManager.Font, digittext, new Vector2(640, 100 + this.ScreenManager.Font.MeasureString(digittext).Y), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha), 0,
+                sb.DrawString(this.ScreenManager.Font, digittext, new Vector2(640, 100 + this.ScreenManager.Font.MeasureString(digittext).Y), new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha), 0,
                     new Vector2(this.ScreenManager.Font.MeasureString(digittext).X / 2, 0), scale, 0, 0);
             }
-            col2 = Color.White;
-            sb.Draw(titleTexture, new Vector2(1260 - titleTexture.Width, 20), new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha));
+            color = Color.White;
+            sb.Draw(titleTexture, new Vector2(1260 - titleTexture.Width, 20), new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha));
             if (PauseMenuActive)
             {
                 sb.Draw(promoBoxArtTexture, new Rectangle(1260 - titleTexture.Width+10,20+titleTexture.Height,
                     titleTexture.Width, promoBoxArtTexture.Height*titleTexture.Width/promoBoxArtTexture.Width),
- new Color(col2.R * TransitionAlpha / 255, col2.G * TransitionAlpha / 255, col2.B * TransitionAlpha / 255, (int)TransitionAlpha));
+ new Color(color.R * TransitionAlpha / 255, color.G * TransitionAlpha / 255, color.B * TransitionAlpha / 255, (int)TransitionAlpha));
                 PrintToWidth(sb, new Vector2(1260 - titleTexture.Width + 12, 562),
                     titleTexture.Width, promoText[PromoScreenIndex % 5], Color.Black);
                 PrintToWidth(sb, new Vector2(1260 - titleTexture.Width + 10, 560),
@@ -1198,11 +1198,12 @@ namespace DalvaVo
                 {
                     ScreenManager.SpriteBatch.Draw(BubbleRules.LauncherImage, BubbleRules.LauncherPosition, null, Color.Red, ToRadians(angle), new Vector2(256, 64), 1f, SpriteEffects.None, 0);
                 }
-                // wait1 is the part of the timer already removed by the level's shorter window. At
-                // 400 frames, wait1 = 20, and WaitTime 200 shows 20 + 200*80/400 = 60 percent.
-                float wait1 = 100f * (1f - (float)VariableWaitTime / (float)MAX_WAIT_TIME);
-                DrawTimerProgress(ScreenManager.SpriteBatch, (int)wait1 + (int)(WaitTime * (100f - wait1) / VariableWaitTime), 335, 501);
-                DrawTimerProgress(ScreenManager.SpriteBatch, (int)wait1 + (int)(WaitTime * (100f - wait1) / VariableWaitTime), 918, 501);
+                // timeCutPercent is the part of the timer already removed by the level's shorter
+                // window. At 400 frames, timeCutPercent = 20, and WaitTime 200 shows
+                // 20 + 200*80/400 = 60 percent.
+                float timeCutPercent = 100f * (1f - (float)VariableWaitTime / (float)MAX_WAIT_TIME);
+                DrawTimerProgress(ScreenManager.SpriteBatch, (int)timeCutPercent + (int)(WaitTime * (100f - timeCutPercent) / VariableWaitTime), 335, 501);
+                DrawTimerProgress(ScreenManager.SpriteBatch, (int)timeCutPercent + (int)(WaitTime * (100f - timeCutPercent) / VariableWaitTime), 918, 501);
             }
 
             Color tScoreColor = Color.Lerp(BubbleRules.currentBoardColor, Color.White, .45f);
