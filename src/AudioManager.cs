@@ -268,7 +268,7 @@ namespace DalvaVo
             musicListCopy.RemoveAt(rand);
             soundtrack = null;
             // PlaySoundTrack then turns on repeating and applies the music volume.
-            soundtrack = game.Content.Load<Song>(@"audio\music\" + musicName.ToString());
+            soundtrack = game.Content.Load<Song>(@"audio\music\" + musicName);
 
             if (soundtrack == null)
                 return;

@@ -166,7 +166,7 @@ namespace DalvaVo
             if (Guide.IsVisible) return;
             // Fire-and-forget: the callback is empty and the result is not ended, so the player's
             // choice is ignored.
-            IAsyncResult async = Guide.BeginShowMessageBox(
+            Guide.BeginShowMessageBox(
                 title,
                 message,
                 buttons,

@@ -686,7 +686,7 @@ namespace DalvaVo
                         // column. Columns are centred at x 310, 446 and 582.
                         if (highscores[i].Note == AchievementManager.achNoteText[3])
                         {
-                            hiscoreText.Add(new Text(new Vector2(240, 85) + rel, h.Gamertag.ToString()));
+                            hiscoreText.Add(new Text(new Vector2(240, 85) + rel, h.Gamertag));
                             hiscoreText.Add(new Text(new Vector2(310 - NRFont.MeasureString(h.Score.ToString()).X/2, 270) + rel, h.Score.ToString()));
                         }
                         if (highscores[i].Note == AchievementManager.achNoteText[0])
@@ -892,7 +892,7 @@ namespace DalvaVo
             if (gametypeFilter == -1)
             {
 
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < BubbleRules.BubbleSetNames.Length; i++)
                 {
                     bool lockedBubbleset = false;
                     Color bubblelockcolor = Color.White;
@@ -929,7 +929,7 @@ namespace DalvaVo
                 }
 
                 // Ten icons, matching the 10 textures loaded into backgroundIconTextures.
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < backgroundIconTextures.Length; i++)
                 {
                     bool lockedBackground = false;
                     Vector2 locoffset = new Vector2(34, -10);

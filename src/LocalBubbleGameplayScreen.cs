@@ -175,9 +175,6 @@ namespace DalvaVo
         {
             BBLrgFont=ScreenManager.Content.Load<SpriteFont>("Fonts/MirLargeFont");
             BBFont=ScreenManager.Content.Load<SpriteFont>("Fonts/MirLargeFont2");
-			Random rr=new Random();
-			int bbrand=rr.Next(1,9);
-            bbrand = 1;
 			gameBGTexture=this.ScreenManager.Content.Load<Texture2D>("Textures/BubbleGame/ImageBG/ImageBG0"+0);
             hurryTexture = ScreenManager.Content.Load<Texture2D>("Textures/BubbleGame/Hurry");
             dangerLineTexture = ScreenManager.Content.Load<Texture2D>("Textures/BubbleGame/DangerLine");
@@ -195,7 +192,6 @@ namespace DalvaVo
             heartTexture = ScreenManager.Content.Load<Texture2D>("Textures/BubbleGame/Interface/HeartSymbol");
             promoBoxArtTexture=ScreenManager.Content.Load<Texture2D>("Textures/PromoBoxArt/Boxart0");
             bubbleSpriteSheet = ScreenManager.Content.Load<Texture2D>("Textures/BubbleGame/BubbleSprites/BubbleSprites2");
-            bbrand = rr.Next(0, 9);
             if (!BubbleRules.timeDecrementOn)
                 titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Textures/BubbleGame/Headers/PracticeMode");
             else
@@ -222,7 +218,7 @@ namespace DalvaVo
          	messageEffect[19].LoadContent(ScreenManager.Game.Content);
             messageEffect[19].Initialise();
 
-            for(i=0;i<80;i++)
+            for(i=0;i<burstEffect.Length;i++)
             {
 				burstEffect[i]=ScreenManager.Game.Content.Load<ParticleEffect>("EffectLibrary\\BubbleBurst03").DeepCopy();
          		burstEffect[i].LoadContent(ScreenManager.Game.Content);
@@ -338,7 +334,7 @@ namespace DalvaVo
             FiredBubbles = 0;
             ReadyToFire = true;
             UsedTime = 1;
-            GB = new GameBoard(new Rectangle(0, 0, 1280, 720));
+            GB = new GameBoard(GameRectangle);
             // Level files hold 50 layouts, so higher levels wrap: level 57 loads layout 7.
             if (!GB.LoadLevel(LevelFile, LevelNum % 50))
             {
@@ -947,10 +943,7 @@ namespace DalvaVo
         }
         public float ToRadians(double degreeAngle)
         {
-            // 0.017453292 is pi/180, the degrees-to-radians factor.
-            var r = 0.017453292f * (float)degreeAngle;
-
-            return r;
+            return MathHelper.ToRadians((float)degreeAngle);
         }
 
         #region Draw

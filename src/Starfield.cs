@@ -280,8 +280,8 @@ namespace DalvaVo
                     int scaleMod = i % movementFactors.Length;
                     stars[i] += movement * movementFactors[scaleMod];
 
-                    int snowflakeWidth = (int)(snowflakeTexture[i % 7].Width );
-                    int snowflakeHeight = (int)(snowflakeTexture[i % 7].Height);
+                    int snowflakeWidth = snowflakeTexture[i % 7].Width;
+                    int snowflakeHeight = snowflakeTexture[i % 7].Height;
                     // The drawn size shrinks with the layer number, for example 90 / 3 = 30 pixels
                     // on layer 3; layer 0 is drawn at layer 1's size.
                     snowflakeWidth = (int)(SnowflakeSize / Math.Max(scaleMod, 1));

@@ -250,7 +250,7 @@ namespace DalvaVo
                     string videoString = "Video Not Found";
                     Vector2 stringSize = font.MeasureString(videoString);
                     // Using half the string size as the origin centres the text on the video area.
-                    this.ScreenManager.SpriteBatch.DrawString(font, "Video Not Found", new Vector2(screenRectangle.Center.X, screenRectangle.Center.Y), color * 0.5f, 0,
+                    this.ScreenManager.SpriteBatch.DrawString(font, videoString, new Vector2(screenRectangle.Center.X, screenRectangle.Center.Y), color * 0.5f, 0,
                                                   new Vector2(stringSize.X / 2, stringSize.Y / 2), 1.00f, SpriteEffects.None, 0); 
                 }
             // The frame is drawn after the video so it overlaps the video's edges.

@@ -30,9 +30,9 @@ namespace DalvaVo
 
         public override bool Touch(GameplayObject target)
         {
-            if ((target as Ship) != null)
+            Ship ship = target as Ship;
+            if (ship != null)
             {
-                Ship ship = target as Ship;
                 // Doubles and then caps at five: 2 becomes 4, 3 becomes 5, and 0 stays 0.
                 ship.BaubleCount = Math.Min((ship.BaubleCount * 2), 5);
                 // Only non-artificial ships play the pickup sound.
